@@ -96,7 +96,7 @@ public class MenuController : MonoBehaviour
                     // A level already at 1 is never lowered to 3. Levels are visited in order, so
                     // a level unlocked here already reads as unlocked when its own button is built
                     // later in this pass.
-                    if (chapNum < LevelManager.Chapters.Length - 1 &&
+                    if (chapNum < LevelManager.Chapters.Length &&
                         PlayerPrefs.GetInt(LevelManager.Chapters[chapNum].Levels[levelNum]
                             .LevelSceneName) != 1)
                     {

@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from nothing, with the example's scenes registered in build order.</summary>
+public abstract class GameTest : IDisposable
+{
+    protected GameTest()
+    {
+        Host.Reset();
+        Scenes.Register();
+    }
+
+    public void Dispose() => Host.Reset();
+
+    protected static void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        Host.Frame();
+    }
+
+    /// <summary>Queues a level as the game does and lets the menu load it.</summary>
+    protected static LevelController Play(string level)
+    {
+        PlayerPrefs.SetString("LoadLevel", "Chapter00," + level);
+        Load("Menu");
+        Host.Run(0.2f);
+        return One<LevelController>();
+    }
+
+    protected static T One<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().First();
+
+    protected static GameObject Find(string name) =>
+        UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
+
+    protected static string[] LoadedScenes() =>
+        Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
+}
