@@ -17,12 +17,21 @@ public static class Scenes
     public static readonly string[] Names = { "Start", "Menu", "Player", "Chapter00", "CH00LVL01", "CH00LVL02", "TutorialMain" };
 
     public static LevelSO Level1, Level2, TutorialLevel;
+    public static LevelManager.Chapter[] Chapters;
 
     public static void Register()
     {
         Level1 = Level("Salvage Run", "CH00LVL01", "Grapple the crate and tow it into the collection zone.", "Tow the crate into the zone");
         Level2 = Level("Double Haul", "CH00LVL02", "Two crates this time.", "Tow both crates into the zone");
         TutorialLevel = Level("Tutorial", "TutorialMain", "Learn to fly the tug.", "Fly to the marker");
+        Chapters = new[]
+        {
+            new LevelManager.Chapter
+            {
+                Name = "Chapter 0: Salvage", SceneName = "Chapter00", Description = "Clearing the old yard.",
+                Levels = new[] { Level1, Level2 }
+            }
+        };
         Host.RegisterScene("Start", BuildStart);
         Host.RegisterScene("Menu", BuildMenu);
         Host.RegisterScene("Player", BuildPlayer);
@@ -85,14 +94,7 @@ public static class Scenes
         controllerObject.AddComponent<GameStart>();
 
         var levels = Make("LevelManager").AddComponent<LevelManager>();
-        levels.Chapters = new[]
-        {
-            new LevelManager.Chapter
-            {
-                Name = "Chapter 0: Salvage", SceneName = "Chapter00", Description = "Clearing the old yard.",
-                Levels = new[] { Level1, Level2 }
-            }
-        };
+        levels.Chapters = Chapters;
         levels.MenuCanvas = Make("MenuCanvas");
         levels.LoadingCanvas = Make("LoadingCanvas", null, false);
         levels.LoadingText = Label("LoadingText", levels.LoadingCanvas.transform);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -36,6 +37,23 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Find(string name) =>
         UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
+
+    /// <summary>What the game prints while the action runs.</summary>
+    protected static string Output(Action action)
+    {
+        var previous = Console.Out;
+        var writer = new StringWriter();
+        Console.SetOut(writer);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(previous);
+        }
+        return writer.ToString();
+    }
 
     protected static string[] LoadedScenes() =>
         Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();

@@ -18,4 +18,78 @@ public class LaunchTests : GameTest
         Load("Menu");
         Assert.True(One<PostProcessingManager>().GetComponent<PostProcessLayer>().enabled);
     }
+
+    [Fact]
+    public void BeginClearsTheLaunchKeysAndKeepsTheManagerThroughTheMenu()
+    {
+        Host.LoadFirstScene();
+        Host.Frame();
+        PlayerPrefs.SetInt("SplashDisplayed", 1);
+        PlayerPrefs.SetString("LoadLevel", "Chapter00,CH00LVL01");
+
+        Assert.NotNull(Program.Tap("Begin"));
+        Host.Frame();
+
+        Assert.Equal(new[] { "Menu" }, LoadedScenes());
+        Assert.True(One<PlayerPrefsManager>());
+        Assert.False(PlayerPrefs.HasKey("LoadLevel"));
+        Assert.Equal(0, PlayerPrefs.GetInt("SplashDisplayed"));
+        Assert.Equal(30, Application.targetFrameRate);
+    }
+
+    [Fact]
+    public void TheScreenFollowsOnlyLandscapeFlips()
+    {
+        Load("Start");
+        Host.DeviceOrientation = DeviceOrientation.LandscapeRight;
+        Host.Frame();
+        Assert.Equal(ScreenOrientation.LandscapeRight, Screen.orientation);
+
+        Host.DeviceOrientation = DeviceOrientation.Portrait;
+        Host.Frame();
+        Assert.Equal(ScreenOrientation.LandscapeRight, Screen.orientation);
+
+        Host.DeviceOrientation = DeviceOrientation.LandscapeLeft;
+        Host.Frame();
+        Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
+    }
+
+    [Theory]
+    [InlineData("AvconSplash", 2, null)]
+    [InlineData("AvconStart", 0, "Chapter00,Tutorial")]
+    [InlineData("TutorialStart", 0, "Chapter00,TutorialMain")]
+    [InlineData("Begin", 0, null)]
+    public void StartShortcutsSetTheirKeysAndLoadTheMenu(string shortcut, int splash, string level)
+    {
+        Load("Start");
+        PlayerPrefs.SetString("LoadLevel", "Chapter00,CH00LVL02");
+        var start = new GameObject("Shortcuts").AddComponent<GameStart>();
+
+        typeof(GameStart).GetMethod(shortcut).Invoke(start, null);
+
+        Assert.Equal(splash, PlayerPrefs.GetInt("SplashDisplayed"));
+        Assert.Equal(level ?? "", PlayerPrefs.GetString("LoadLevel"));
+        Host.Frame();
+        Assert.Equal("Menu", LoadedScenes()[0]);
+    }
+
+    [Fact]
+    public void EndScreenResetAvconReturnsToTheAvconSplash()
+    {
+        Play("CH00LVL01");
+        One<EndScreen>().ResetAvcon();
+        Host.Frame();
+
+        Assert.Equal(2, PlayerPrefs.GetInt("SplashDisplayed"));
+        Assert.Equal(new[] { "Menu" }, LoadedScenes());
+        Assert.True(One<MenuController>().SplashButtonAvcon.activeSelf);
+    }
+
+    [Fact]
+    public void TheWebsiteButtonOpensItsAddress()
+    {
+        PlayerPrefs.SetInt("SplashDisplayed", 1);
+        Load("Menu");
+        Assert.Contains("OpenURL: https://example.com/tug", Output(() => Program.Tap("Website")));
+    }
 }
