@@ -35,9 +35,6 @@ public abstract class GameTest : IDisposable
 
     protected static T One<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().First();
 
-    protected static GameObject Find(string name) =>
-        UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
-
     /// <summary>What the game prints while the action runs.</summary>
     protected static string Output(Action action)
     {
