@@ -178,6 +178,7 @@ public static class Scenes
         controller.FuelUseOnThrust = 2;
         controller.FuelUseFCS = 0.5f;
         controller.MaxAngularVelocity = 2;
+        controller.MaxFuel = controller.Fuel = 100;
         controller.FCSOn = true;
         controller.FCSVelocityThreshold = 0.5f;
         controller.FCSAngularThreshold = 0.2f;
