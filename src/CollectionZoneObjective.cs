@@ -128,8 +128,8 @@ public class CollectionZoneObjective : MonoBehaviour
                         // a completed zone must hold an object.
                         if (!Berth.DockingInProgress)
                         {
-                            Berth.UpdateTargets(czone._objectsInZone[0].GetComponentInParent<Rigidbody>().gameObject);
                             Berth.DockingInProgress = true;
+                            Berth.UpdateTargets(czone._objectsInZone[0].GetComponentInParent<Rigidbody>().gameObject);
                         }
                     }
                     else
