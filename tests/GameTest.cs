@@ -24,6 +24,13 @@ public abstract class GameTest : IDisposable
         Host.Frame();
     }
 
+    /// <summary>Builds and loads a scene of the test's own.</summary>
+    protected static void Scene(Action build)
+    {
+        Host.RegisterScene("Test", build);
+        Load("Test");
+    }
+
     /// <summary>Queues a level as the game does and lets the menu load it.</summary>
     protected static LevelController Play(string level)
     {
