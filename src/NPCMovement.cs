@@ -103,7 +103,7 @@ public class NPCMovement : MonoBehaviour
         _rb.drag = Mathf.InverseLerp(DistanceThreshold, 0, Vector3.Distance(transform.position, _agent.steeringTarget)) *
                    (SpeedThreshold / 5);
 
-        if (_turnAmount < TurnThreshold.y || _turnAmount > -TurnThreshold.y)
+        if (_turnAmount < TurnThreshold.y && _turnAmount > -TurnThreshold.y)
         {
             _rb.AddForce(engineForce);
         }

@@ -18,7 +18,13 @@ namespace UnityEngine
     {
         public const float FrameTime = 1f / 30;
 
-        public static void RegisterScene(string name, Action build) => Engine.Build.Add((name, build));
+        /// <summary>Adds a scene to the build, or gives a registered name a new builder.</summary>
+        public static void RegisterScene(string name, Action build)
+        {
+            var index = Engine.IndexOf(name);
+            if (index < 0) Engine.Build.Add((name, build));
+            else Engine.Build[index] = (name, build);
+        }
 
         public static void LoadFirstScene() => SceneManager.LoadScene(0);
 
