@@ -21,30 +21,17 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => Colors[name] = value;
         public Vector2 GetTextureOffset(string name) => Offsets.TryGetValue(name, out var v) ? v : new Vector2(0, 0);
         public void SetTextureOffset(string name, Vector2 value) => Offsets[name] = value;
-
-        internal Material Copy()
-        {
-            var m = new Material { name = name + " (Instance)" };
-            foreach (var p in Colors) m.Colors[p.Key] = p.Value;
-            foreach (var p in Offsets) m.Offsets[p.Key] = p.Value;
-            return m;
-        }
     }
 
     public class Renderer : Component
     {
-        public Material sharedMaterial;
-        Material _instance;
+        Material _material;
 
-        /// <summary>This renderer's own copy of its material, made on first use.</summary>
+        /// <summary>This renderer's own material, made on first use.</summary>
         public Material material
         {
-            get
-            {
-                if (!_instance) _instance = sharedMaterial ? sharedMaterial.Copy() : new Material();
-                return _instance;
-            }
-            set => _instance = sharedMaterial = value;
+            get => _material ? _material : _material = new Material();
+            set => _material = value;
         }
     }
 

@@ -16,7 +16,7 @@ namespace UnityEngine
     /// </summary>
     public static class Host
     {
-        public const float FrameTime = 1f / 30;
+        const float FrameTime = 1f / 30;
 
         /// <summary>Adds a scene to the build, or gives a registered name a new builder.</summary>
         public static void RegisterScene(string name, Action build)
@@ -500,7 +500,7 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
+        internal static int frameCount { get; set; }
     }
 
     public static class PlayerPrefs
