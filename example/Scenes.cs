@@ -14,8 +14,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    public static readonly string[] Names = { "Start", "Menu", "Player", "Chapter00", "CH00LVL01", "CH00LVL02", "TutorialMain" };
-
     public static LevelSO Level1, Level2, TutorialLevel;
     public static LevelManager.Chapter[] Chapters;
 

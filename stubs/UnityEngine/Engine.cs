@@ -279,7 +279,7 @@ namespace UnityEngine
         static GameObject CopyTree(GameObject original, Transform parent, Dictionary<Object, Object> map)
         {
             var go = new GameObject(original.name) { tag = original.tag, layer = original.layer };
-            if (original.GetComponent<RectTransform>() is RectTransform rect) go.AddRaw(typeof(RectTransform));
+            if (original.transform is RectTransform) go.AddRaw(typeof(RectTransform));
             go.SetActive(original.activeSelf);
             go.transform.SetParent(parent, false);
             go.transform.localPosition = original.transform.localPosition;

@@ -166,7 +166,7 @@ namespace UnityEngine
         internal const float Step = 0.02f;
         internal static readonly HashSet<(Collider, Collider)> Overlaps = new HashSet<(Collider, Collider)>();
 
-        static IEnumerable<Collider> Colliders() => Engine.Components.OfType<Collider>()
+        static List<Collider> Colliders() => Engine.Components.OfType<Collider>()
             .Where(c => !c.destroyed && c.enabled && c.gameObject.Scene != null && c.gameObject.activeInHierarchy).ToList();
 
         internal static void Simulate()
@@ -176,7 +176,7 @@ namespace UnityEngine
             foreach (var body in bodies) body.Integrate(Step);
             foreach (var joint in joints) joint.Follow();
 
-            var colliders = Colliders().ToList();
+            var colliders = Colliders();
             var now = new HashSet<(Collider, Collider)>();
             for (var i = 0; i < colliders.Count; i++)
             {
