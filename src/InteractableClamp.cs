@@ -22,7 +22,10 @@ public class InteractableClamp : MonoBehaviour
     
     private void Start()
     {
-        
+        if (StartOpen)
+        {
+            OpenClamps();
+        }
     }
 
     /// <summary>

@@ -107,13 +107,13 @@ public class WorldTests : GameTest
         Scene(() =>
         {
             clamp = Scenes.Make("Clamp").AddComponent<InteractableClamp>();
+            clamp.StartOpen = true;
             clamp.ClampMoveTime = 0.5f;
             clamp.Clamps = new[] { new InteractableClamp.Clamp { ClampObject = Scenes.Make("Jaw", clamp.transform), OpenPositionOffset = 2 } };
             icon = Scenes.MakeButton("Icon", null, null).gameObject.AddComponent<ButtonIconState>();
             icon.StateOpen = new Sprite();
             icon.StateClosed = new Sprite();
         });
-        clamp.ToggleClamps();
         Host.Run(0.6f);
         Assert.Equal(2, clamp.Clamps[0].ClampObject.transform.localPosition.x, 3);
         clamp.ToggleClamps();
