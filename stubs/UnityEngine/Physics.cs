@@ -177,13 +177,14 @@ namespace UnityEngine
             foreach (var joint in joints) joint.Follow();
 
             var colliders = Colliders();
+            var attached = colliders.Select(c => c.attachedRigidbody).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (var i = 0; i < colliders.Count; i++)
             {
                 for (var j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = attached[i], rb = attached[j];
                     if (!(a.isTrigger && rb || b.isTrigger && ra) || ra && ra == rb) continue;
                     if (!a.bounds.Intersects(b.bounds)) continue;
                     now.Add((a, b));
