@@ -186,12 +186,14 @@ public class LevelController : MonoBehaviour {
 
     public void MarkIncomplete(int index) {
         Objectives[index].Completed = false;
+        CheckComplete();
         UpdateObjectiveDisplay();
     }
 
     public void MarkFailed(int index) {
         Objectives[index].Completed = false;
         Objectives[index].Failed = true;
+        CheckComplete();
         UpdateObjectiveDisplay();
     }
 
@@ -207,11 +209,14 @@ public class LevelController : MonoBehaviour {
     public void FinishLevel(bool isTutorialFinish) {
         // Stops ship input and freezes the camera brain so the end screen shows a still view.
         _ship.CanMove = false;
+        // The level has ended, so the fuel check in Update stops.
+        enabled = false;
 
         Camera.main.GetComponent<CinemachineBrain>().enabled = false;
 
         if (isTutorialFinish) {
             _coreReference.EndScreen.DisplayTutorialScreen();
+            PlayerPrefs.SetInt(LevelSo.LevelSceneName, 1);
         }
         else {
             var analyticsData = new Dictionary<string, object>();

@@ -54,6 +54,11 @@ public class NeoTurret : MonoBehaviour
 
     private void Update()
     {
+        if (Dead)
+        {
+            return;
+        }
+
         // Check for a new target every now and again
         _targetCheckIntervalTimer += Time.deltaTime;
         // With an interval of 0.5, the scene-wide tag search in GetNewTarget runs about twice a

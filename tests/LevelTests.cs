@@ -98,8 +98,11 @@ public class LevelTests : GameTest
         Assert.Equal(1, level.CurrentObjective);
 
         level.MarkIncomplete(1);
+        Assert.False(level.Completed);
         Assert.Equal(Color.white, core.ObjectiveCompletionText.color);
+        level.MarkCompleted(1);
         level.MarkFailed(1);
+        Assert.False(level.Completed);
         Assert.True(level.Objectives[1].Failed);
         Assert.Equal(Color.red, core.ObjectiveDescriptionText.color);
     }
@@ -182,7 +185,7 @@ public class LevelTests : GameTest
         Host.Run(3.9f);
         Assert.False(end.LoseScreen.activeSelf);
 
-        Host.Run(2);
+        Assert.Single(Regex.Matches(Output(() => Host.Run(2)), "Analytics LevelFail"));
         Assert.True(end.LoseScreen.activeSelf);
         Assert.Equal("Job Failed. \n Fuel reserves depleted.", end.LoseText.text);
     }

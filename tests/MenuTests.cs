@@ -92,7 +92,7 @@ public class MenuTests : GameTest
     [Fact]
     public void SplashContinueAfterTheTutorialTurnsTheCameraToTheLevels()
     {
-        PlayerPrefs.SetInt("TutorialMain", 1);
+        Play("TutorialMain").FinishLevel(true);
         Load("Menu");
         var menu = One<MenuController>();
         Program.Tap("Continue");

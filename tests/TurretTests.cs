@@ -72,6 +72,7 @@ public class TurretTests : GameTest
     {
         ObjectHealth health = null;
         NeoTurret attacker = null;
+        ObjectHealth victim = null;
         var deaths = 0;
         Scene(() =>
         {
@@ -89,6 +90,13 @@ public class TurretTests : GameTest
             health.ExplosionsData.MinInterval = health.ExplosionsData.MaxInterval = 0.1f;
             health.ExplosionsData.DriftStrength = 5;
             health.OnDeathEvent.AddListener(() => deaths++);
+            var guns = health.GetComponent<NeoTurret>();
+            guns.TargetTag = "Victim";
+            guns.Range = 50;
+            guns.Damage = 30;
+            guns.BurstLength = 10;
+            guns.TurretTurnSpeed = 1000;
+            victim = Target("Victim", new Vector3(10, 0, 20), "Victim");
         });
         Host.Run(0.6f);
         Assert.Same(health.transform, attacker.Target);
@@ -105,9 +113,14 @@ public class TurretTests : GameTest
         Assert.Equal(RigidbodyConstraints.None, health.GetComponent<Rigidbody>().constraints);
         Assert.NotEqual(Vector3.zero, health.GetComponent<Rigidbody>().velocity);
         Assert.True(health.GetComponent<NeoTurret>().Dead);
-        Assert.False(health.GetComponent<NeoTurret>().FX.Lines[0].gameObject.activeSelf);
+        var beam = health.GetComponent<NeoTurret>().FX.Lines[0].gameObject;
+        Assert.False(beam.activeSelf);
+        var victimHealth = victim.Health;
+        Assert.True(victimHealth < 100);
 
         Host.Run(0.5f);
+        Assert.False(beam.activeSelf);
+        Assert.Equal(victimHealth, victim.Health);
         var explosions = Object.FindObjectsOfType<Light>().Select(l => l.name).ToArray();
         Assert.Equal(new[] { "Small(Clone)", "Small(Clone)", "Big(Clone)" }, explosions);
         Assert.False(health);
