@@ -1,3 +1,4 @@
+using System.Linq;
 using Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
@@ -167,20 +168,22 @@ public class CameraTests : GameTest
     public void WanderersStartAtAWaypointAndHeadForOneOnArrival()
     {
         NavMeshAgent agent = null;
-        var waypoints = new[] { new Vector3(10, 0, 50), new Vector3(110, 0, 50) };
+        var points = new[] { new Vector3(10, 0, 50), new Vector3(110, 0, 50) };
+        var waypoints = new Transform[2];
         Scene(() =>
         {
-            foreach (var point in waypoints)
+            for (var i = 0; i < 2; i++)
             {
-                var waypoint = Scenes.Make("Waypoint");
-                waypoint.tag = "NPCWaypoint";
-                waypoint.transform.position = point;
+                waypoints[i] = Scenes.Make("Waypoint").transform;
+                waypoints[i].tag = "NPCWaypoint";
+                waypoints[i].position = points[i];
+                // The waypoints drift between Start and the first Update, so a picked destination differs from the start.
+                waypoints[i].gameObject.AddComponent<Rigidbody>().velocity = new Vector3(0, 0, 30);
             }
             agent = Scenes.Make("Wanderer").AddComponent<Wander>().GetComponent<NavMeshAgent>();
         });
-        Assert.Contains(waypoints, w => Vector3.Distance(w, agent.transform.position) < 1);
-        agent.speed = 100;
-        Host.Run(3);
-        Assert.Contains(agent.destination, waypoints);
+        Assert.Contains(points, w => Vector3.Distance(w, agent.transform.position) < 1);
+        Assert.NotEqual(agent.transform.position, agent.destination);
+        Assert.Contains(agent.destination, waypoints.Select(w => w.position));
     }
 }

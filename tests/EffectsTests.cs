@@ -43,8 +43,9 @@ public class EffectsTests : GameTest
             constrained.transform.localEulerAngles = new Vector3(10, 20, 30);
             constrained.transform.localPosition = new Vector3(1, 2, 3);
             starter = Add<MoveToStart>("Starter");
-            Scenes.Make("Start").tag = "StartPosition";
-            Scenes.Make("Start").transform.position = new Vector3(7, 0, 7);
+            var start = Scenes.Make("Start");
+            start.tag = "StartPosition";
+            start.transform.position = new Vector3(7, 0, 7);
             expiring = Add<DestroyInTime>("Expiring");
             expiring.TimeUntilDestroy = 0.5f;
         });
@@ -60,7 +61,7 @@ public class EffectsTests : GameTest
         Assert.Equal(spin.transform.eulerAngles, attached.transform.eulerAngles);
         Assert.Equal(new Vector3(0, 20, 0), constrained.transform.localEulerAngles);
         Assert.Equal(new Vector3(1, 0, 3), constrained.transform.localPosition);
-        Assert.Equal(Vector3.zero, starter.transform.position);
+        Assert.Equal(new Vector3(7, 0, 7), starter.transform.position);
         Assert.False(expiring);
     }
 

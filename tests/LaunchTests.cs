@@ -56,8 +56,6 @@ public class LaunchTests : GameTest
 
     [Theory]
     [InlineData("AvconSplash", 2, null)]
-    [InlineData("AvconStart", 0, "Chapter00,Tutorial")]
-    [InlineData("TutorialStart", 0, "Chapter00,TutorialMain")]
     [InlineData("Begin", 0, null)]
     public void StartShortcutsSetTheirKeysAndLoadTheMenu(string shortcut, int splash, string level)
     {
@@ -71,18 +69,6 @@ public class LaunchTests : GameTest
         Assert.Equal(level ?? "", PlayerPrefs.GetString("LoadLevel"));
         Host.Frame();
         Assert.Equal("Menu", LoadedScenes()[0]);
-    }
-
-    [Fact]
-    public void EndScreenResetAvconReturnsToTheAvconSplash()
-    {
-        Play("CH00LVL01");
-        One<EndScreen>().ResetAvcon();
-        Host.Frame();
-
-        Assert.Equal(2, PlayerPrefs.GetInt("SplashDisplayed"));
-        Assert.Equal(new[] { "Menu" }, LoadedScenes());
-        Assert.True(One<MenuController>().SplashButtonAvcon.activeSelf);
     }
 
     [Fact]

@@ -217,7 +217,7 @@ public class MenuTests : GameTest
         ShowLevels();
         Load("Menu");
         Program.Tap("ClearPlayerPrefs");
-        Assert.False(PlayerPrefs.HasKey("CH00LVL01"));
+        Assert.False(PlayerPrefs.HasKey("NotFirstRun"));
 
         Load("Start");
         PlayerPrefs.SetInt("CH00LVL01", 1);

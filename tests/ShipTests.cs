@@ -205,7 +205,7 @@ public class ShipTests : GameTest
     [Theory]
     [InlineData(ForceMagnet.StartState.Activated, true, true)]
     [InlineData(ForceMagnet.StartState.Deactivated, false, false)]
-    [InlineData(ForceMagnet.StartState.Locked, true, true)]
+    [InlineData(ForceMagnet.StartState.Locked, false, true)]
     public void TheMagnetsStartStateSetsItsTriggerAndMaglocks(ForceMagnet.StartState state, bool trigger, bool maglocks)
     {
         Load("Start");
@@ -215,7 +215,9 @@ public class ShipTests : GameTest
         maglock.transform.SetParent(holder.transform, false);
         maglock.AddComponent<BoxCollider>();
         maglock.AddComponent<Maglock>();
-        holder.AddComponent<BoxCollider>().isTrigger = true;
+        var collider = holder.AddComponent<BoxCollider>();
+        collider.isTrigger = true;
+        collider.enabled = false;
         var magnet = holder.AddComponent<ForceMagnet>();
         magnet.StartingState = state;
         Host.Frame();

@@ -71,6 +71,7 @@ public class TutorialTests : GameTest
         Host.Frame();
         Assert.False(ui.activeSelf);
         Assert.Equal(0.5f, brain.m_DefaultBlend.m_Time);
+        Assert.Same(intro.Shots[0].Camera, brain.ActiveVirtualCamera);
 
         Host.Run(1);
         Assert.True(intro.DescriptionContainer.activeSelf);
@@ -86,6 +87,7 @@ public class TutorialTests : GameTest
 
         Host.Run(1.4f);
         Assert.True(ui.activeSelf);
+        Assert.Equal("VirtualCamera", brain.ActiveVirtualCamera.VirtualCameraGameObject.name);
         Assert.Equal(0, intro.Shots[1].Camera.Priority);
     }
 

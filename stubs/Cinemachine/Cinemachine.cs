@@ -21,14 +21,32 @@ namespace Cinemachine
     {
         public CinemachineBlendDefinition m_DefaultBlend;
 
-        /// <summary>The enabled, active virtual camera with the highest Priority.</summary>
+        /// <summary>
+        /// The enabled, active virtual camera with the highest Priority; among equals, the one whose
+        /// priority was set, or that was enabled, most recently.
+        /// </summary>
         public ICinemachineCamera ActiveVirtualCamera =>
-            FindObjectsOfType<CinemachineVirtualCamera>().Where(c => c.enabled).OrderByDescending(c => c.Priority).FirstOrDefault();
+            FindObjectsOfType<CinemachineVirtualCamera>().Where(c => c.enabled).OrderByDescending(c => c.Priority)
+                .ThenByDescending(c => c.activatedAt).FirstOrDefault();
     }
 
     public class CinemachineVirtualCamera : MonoBehaviour, ICinemachineCamera
     {
-        public int Priority = 10;
+        static int _activations;
+        internal int activatedAt;
+        int _priority = 10;
+
+        public int Priority
+        {
+            get => _priority;
+            set
+            {
+                _priority = value;
+                activatedAt = ++_activations;
+            }
+        }
+
+        void OnEnable() => activatedAt = ++_activations;
 
         public GameObject VirtualCameraGameObject => gameObject;
 
@@ -50,10 +68,7 @@ namespace Cinemachine
     public class CinemachineSmoothPath : MonoBehaviour
     {
         [Serializable]
-        public struct Waypoint
-        {
-            public Vector3 position;
-        }
+        public struct Waypoint { }
 
         public Waypoint[] m_Waypoints;
     }

@@ -89,7 +89,7 @@ namespace UnityEngine
         public float alpha = 1;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
@@ -98,9 +98,9 @@ namespace UnityEngine
         public Vector2 deltaPosition;
     }
 
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+    public enum DeviceOrientation { Unknown, Portrait, LandscapeLeft, LandscapeRight }
 
-    public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { LandscapeLeft, LandscapeRight }
 
     /// <summary>The device's touches and orientation, as the host sets them.</summary>
     public static class Input

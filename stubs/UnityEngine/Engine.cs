@@ -28,7 +28,7 @@ namespace UnityEngine
 
         public static void LoadFirstScene() => SceneManager.LoadScene(0);
 
-        public static void Frame(float deltaTime = FrameTime) => Engine.Frame(deltaTime);
+        public static void Frame() => Engine.Frame(FrameTime);
 
         /// <summary>Runs frames at 30 a second for the given seconds.</summary>
         public static void Run(float seconds)

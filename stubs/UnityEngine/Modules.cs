@@ -38,7 +38,6 @@ namespace UnityEngine.UI
     public class Image : MonoBehaviour
     {
         public Sprite sprite;
-        public Color color = Color.white;
         public float fillAmount = 1;
     }
 
@@ -58,8 +57,11 @@ namespace UnityEngine.AI
         public bool updatePosition = true;
         public bool updateRotation = true;
         public bool updateUpAxis = true;
-        public Vector3 destination;
+        Vector3? _destination;
         Vector3? _nextPosition;
+
+        /// <summary>Until one is set, the agent's own position, as for an agent with no path.</summary>
+        public Vector3 destination => _destination ?? nextPosition;
 
         public Vector3 steeringTarget => destination;
 
@@ -71,7 +73,7 @@ namespace UnityEngine.AI
 
         public bool SetDestination(Vector3 target)
         {
-            destination = target;
+            _destination = target;
             return true;
         }
 
@@ -117,10 +119,7 @@ namespace UnityEngine.Rendering.PostProcessing
 namespace UnityEngine.Serialization
 {
     [AttributeUsage(AttributeTargets.Field)]
-    public class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { }
-    }
+    public class FormerlySerializedAsAttribute : Attribute { }
 }
 
 namespace UnityEngine.Assertions

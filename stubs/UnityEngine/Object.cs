@@ -21,7 +21,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => o is Object u ? this == u : o is null && Dead(this);
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name;
 
         public static void Destroy(Object o) => Destroy(o, 0);
 
@@ -70,8 +69,6 @@ namespace UnityEngine
             transform = (Transform)AddRaw(typeof(Transform));
             Engine.Objects.Add(this);
         }
-
-        public GameObject() : this("New Game Object") { }
 
         /// <summary>The scene of the root object: null for a prefab.</summary>
         internal SceneData Scene => transform.root.gameObject.ownScene;
@@ -164,7 +161,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public override string name => gameObject.name;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(string type) => gameObject.GetComponent(type);

@@ -36,7 +36,6 @@ namespace UnityEngine
 
         public bool freezeRotation
         {
-            get => (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation;
             set => constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation;
         }
 
@@ -133,7 +132,6 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
         /// <summary>The axis-aligned box around the rotated, scaled box.</summary>
@@ -143,13 +141,12 @@ namespace UnityEngine
             {
                 var rotation = transform.rotation;
                 var half = Vector3.Scale(transform.lossyScale, size) / 2;
-                var worldCenter = transform.position + rotation * Vector3.Scale(transform.lossyScale, center);
                 var ax = rotation * new Vector3(half.x, 0, 0);
                 var ay = rotation * new Vector3(0, half.y, 0);
                 var az = rotation * new Vector3(0, 0, half.z);
                 var extents = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x),
                     Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
-                return new Bounds(worldCenter, extents * 2);
+                return new Bounds(transform.position, extents * 2);
             }
         }
     }
