@@ -14,7 +14,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    public static LevelSO Level1, Level2, TutorialLevel;
+    public static LevelSO Level1, Level2, TutorialLevel, AvconTutorialLevel;
     public static LevelManager.Chapter[] Chapters;
 
     public static void Register()
@@ -22,6 +22,7 @@ public static class Scenes
         Level1 = Level("Salvage Run", "CH00LVL01", "Grapple the crate and tow it into the collection zone.", "Tow the crate into the zone");
         Level2 = Level("Double Haul", "CH00LVL02", "Two crates this time.", "Tow both crates into the zone");
         TutorialLevel = Level("Tutorial", "TutorialMain", "Learn to fly the tug.", "Fly to the marker");
+        AvconTutorialLevel = Level("Tutorial", "Tutorial", "Learn to fly the tug.", "Fly to the marker");
         Chapters = new[]
         {
             new LevelManager.Chapter
@@ -37,6 +38,7 @@ public static class Scenes
         Host.RegisterScene("CH00LVL01", () => BuildDeliveryLevel(Level1, 1));
         Host.RegisterScene("CH00LVL02", () => BuildDeliveryLevel(Level2, 2));
         Host.RegisterScene("TutorialMain", BuildTutorial);
+        Host.RegisterScene("Tutorial", BuildAvconTutorial);
     }
 
     static LevelSO Level(string name, string scene, string description, string objective)
@@ -158,6 +160,8 @@ public static class Scenes
         var url = website.gameObject.AddComponent<URLButton>();
         website.onClick.AddListener(() => url.OpenURL("https://example.com/tug"));
         MakeButton("AvconStart", avcon.transform, controllerObject.GetComponent<GameStart>().AvconStart);
+        // The show stand's start machine: its button opens the menu on the Avcon splash.
+        MakeButton("AvconSplash", Make("StartMachine").transform, controllerObject.GetComponent<GameStart>().AvconSplash);
     }
 
     static ParticleSystem[] Thruster(string name, Transform ship) => new[] { Make(name, ship).AddComponent<ParticleSystem>() };
@@ -292,6 +296,7 @@ public static class Scenes
         Label("TutorialText", end.TutorialScreen.transform, "Training complete.");
         MakeButton("Continue", end.TutorialScreen.transform, core.ReturnToLevelSelect);
         end.AvconScreen = Make("AvconScreen", ui.transform, false);
+        Label("AvconText", end.AvconScreen.transform, "Thanks for playing.");
         MakeButton("AvconRestart", end.AvconScreen.transform, end.ResetAvcon);
 
         var mainCamera = Make("Main Camera");
@@ -359,9 +364,10 @@ public static class Scenes
         Trigger("LevelEdge", new Vector3(0, 0, -15), new Vector3(100, 10, 2), "Player").Event.AddListener(() => controller.FinishLevel(false));
     }
 
-    static void BuildTutorial()
+    /// <summary>The tutorial's level, its controls shown stage by stage, and the trigger at its marker.</summary>
+    static (LevelController, EventTrigger) Tutorial(LevelSO so)
     {
-        var controller = LevelRoot(Make("Level"), TutorialLevel, new LevelController.Objective { ObjectiveDescription = TutorialLevel.ObjectiveStrings[0] });
+        var controller = LevelRoot(Make("Level"), so, new LevelController.Objective { ObjectiveDescription = so.ObjectiveStrings[0] });
         var marker = Make("Marker");
         marker.transform.position = new Vector3(0, 0, 20);
         controller.Objectives[0].CustomObjectiveLocation = marker.transform;
@@ -369,6 +375,20 @@ public static class Scenes
         tutorial.ThrusterEvent.AddListener(tutorial.EnableTurning);
         tutorial.TurningEvent.AddListener(tutorial.EnableFCS);
         tutorial.FCSEvent.AddListener(tutorial.EnableGrapple);
-        Trigger("TutorialEnd", marker.transform.position, new Vector3(10, 10, 2), "Player").Event.AddListener(() => controller.FinishLevel(true));
+        return (controller, Trigger("TutorialEnd", marker.transform.position, new Vector3(10, 10, 2), "Player"));
+    }
+
+    static void BuildTutorial()
+    {
+        var (controller, end) = Tutorial(TutorialLevel);
+        end.Event.AddListener(() => controller.FinishLevel(true));
+    }
+
+    /// <summary>The show's tutorial: the warpgate behind the start goes on to the first level, the marker ends the show.</summary>
+    static void BuildAvconTutorial()
+    {
+        var (controller, end) = Tutorial(AvconTutorialLevel);
+        end.Event.AddListener(controller.AvconFinish);
+        Trigger("Warpgate", new Vector3(0, 0, -15), new Vector3(10, 10, 2), "Player").Event.AddListener(controller.LoadAvcon);
     }
 }

@@ -71,6 +71,37 @@ public class LaunchTests : GameTest
         Assert.Equal("Menu", LoadedScenes()[0]);
     }
 
+    static void StartTheShow()
+    {
+        Program.Tap("AvconContinue");
+        Host.Run(2.1f);
+        Program.Tap("AvconStart");
+        Host.Run(0.2f);
+    }
+
+    [Fact]
+    public void TheAvconLoopGoesFromTheStartMachineThroughTheShowTutorialAndBack()
+    {
+        Load("Menu");
+        Program.Tap("AvconSplash");
+        Host.Frame();
+        StartTheShow();
+        Assert.Equal(new[] { "Player", "Chapter00", "Tutorial" }, LoadedScenes());
+        Host.Hold("ThrustForward");
+        Host.Run(2);
+        Host.Release("ThrustForward");
+        Assert.True(One<EndScreen>().AvconScreen.activeSelf);
+
+        Program.Tap("AvconRestart");
+        Host.Frame();
+        Assert.Equal(new[] { "Menu" }, LoadedScenes());
+        Assert.True(One<MenuController>().SplashButtonAvcon.activeSelf);
+        StartTheShow();
+        Host.Hold("ThrustBackward");
+        Host.Run(2);
+        Assert.Equal(new[] { "Player", "Chapter00", "CH00LVL01" }, LoadedScenes());
+    }
+
     [Fact]
     public void TheWebsiteButtonOpensItsAddress()
     {
