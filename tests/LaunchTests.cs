@@ -54,21 +54,17 @@ public class LaunchTests : GameTest
         Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
     }
 
-    [Theory]
-    [InlineData("AvconSplash", 2, null)]
-    [InlineData("Begin", 0, null)]
-    public void StartShortcutsSetTheirKeysAndLoadTheMenu(string shortcut, int splash, string level)
+    [Fact]
+    public void GameStartBeginClearsTheLaunchKeysAndLoadsTheMenu()
     {
         Load("Start");
+        PlayerPrefs.SetInt("SplashDisplayed", 2);
         PlayerPrefs.SetString("LoadLevel", "Chapter00,CH00LVL02");
-        var start = new GameObject("Shortcuts").AddComponent<GameStart>();
-
-        typeof(GameStart).GetMethod(shortcut).Invoke(start, null);
-
-        Assert.Equal(splash, PlayerPrefs.GetInt("SplashDisplayed"));
-        Assert.Equal(level ?? "", PlayerPrefs.GetString("LoadLevel"));
+        new GameObject("Shortcuts").AddComponent<GameStart>().Begin();
+        Assert.False(PlayerPrefs.HasKey("SplashDisplayed"));
+        Assert.False(PlayerPrefs.HasKey("LoadLevel"));
         Host.Frame();
-        Assert.Equal("Menu", LoadedScenes()[0]);
+        Assert.Equal(new[] { "Menu" }, LoadedScenes());
     }
 
     static void StartTheShow()
@@ -83,6 +79,7 @@ public class LaunchTests : GameTest
     public void TheAvconLoopGoesFromTheStartMachineThroughTheShowTutorialAndBack()
     {
         Load("Menu");
+        PlayerPrefs.SetString("LoadLevel", "Chapter00,CH00LVL02");
         Program.Tap("AvconSplash");
         Host.Frame();
         StartTheShow();

@@ -172,8 +172,6 @@ public class LevelTests : GameTest
 
         level.FinishLevel(true);
         Assert.True(end.TutorialScreen.activeSelf);
-        level.AvconFinish();
-        Assert.True(end.AvconScreen.activeSelf);
     }
 
     [Fact]
@@ -188,15 +186,6 @@ public class LevelTests : GameTest
         Assert.Single(Regex.Matches(Output(() => Host.Run(2)), "Analytics LevelFail"));
         Assert.True(end.LoseScreen.activeSelf);
         Assert.Equal("Job Failed. \n Fuel reserves depleted.", end.LoseText.text);
-    }
-
-    [Fact]
-    public void LoadAvconQueuesTheFirstLevelAndReturnsToTheMenu()
-    {
-        Play("CH00LVL02").LoadAvcon();
-        Assert.Equal("Chapter00,CH00LVL01", PlayerPrefs.GetString("LoadLevel"));
-        Host.Run(0.2f);
-        Assert.Equal(new[] { "Player", "Chapter00", "CH00LVL01" }, LoadedScenes());
     }
 
     [Fact]
