@@ -91,7 +91,7 @@ public static class Scenes
     {
         var controllerObject = Make("MenuController");
         var menu = controllerObject.AddComponent<MenuController>();
-        controllerObject.AddComponent<GameStart>();
+        var gameStart = controllerObject.AddComponent<GameStart>();
 
         var levels = Make("LevelManager").AddComponent<LevelManager>();
         levels.Chapters = Chapters;
@@ -159,9 +159,9 @@ public static class Scenes
         var website = MakeButton("Website", settings, null);
         var url = website.gameObject.AddComponent<URLButton>();
         website.onClick.AddListener(() => url.OpenURL("https://example.com/tug"));
-        MakeButton("AvconStart", avcon.transform, controllerObject.GetComponent<GameStart>().AvconStart);
+        MakeButton("AvconStart", avcon.transform, gameStart.AvconStart);
         // The show stand's start machine: its button opens the menu on the Avcon splash.
-        MakeButton("AvconSplash", Make("StartMachine").transform, controllerObject.GetComponent<GameStart>().AvconSplash);
+        MakeButton("AvconSplash", Make("StartMachine").transform, gameStart.AvconSplash);
     }
 
     static ParticleSystem[] Thruster(string name, Transform ship) => new[] { Make(name, ship).AddComponent<ParticleSystem>() };
