@@ -179,9 +179,13 @@ public class CollectionZone : MonoBehaviour
 
             if (!HasRequiredObjects)
             {
-                // Required objects keep their checklist entry after leaving; only count-mode
-                // entries are dropped.
+                // Required objects keep their checklist entry after leaving, marked not contained;
+                // only count-mode entries are dropped.
                 ObjectChecklist.Remove(other.gameObject);
+            }
+            else if (ObjectChecklist.ContainsKey(other.gameObject))
+            {
+                ObjectChecklist[other.gameObject] = false;
             }
         }
     }

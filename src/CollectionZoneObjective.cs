@@ -124,12 +124,13 @@ public class CollectionZoneObjective : MonoBehaviour
                     {
                         totalFull += 1;
 
-                        // Targets are set once per docking, from the first object in the zone, so
-                        // a completed zone must hold an object.
-                        if (!Berth.DockingInProgress)
+                        // Targets are set once per docking, from the first contained object of the
+                        // zone's checklist in the order they entered.
+                        var docked = czone._objectsInZone.Find(obj => czone.ObjectChecklist.ContainsKey(obj) && czone.ObjectChecklist[obj]);
+                        if (!Berth.DockingInProgress && docked)
                         {
                             Berth.DockingInProgress = true;
-                            Berth.UpdateTargets(czone._objectsInZone[0].GetComponentInParent<Rigidbody>().gameObject);
+                            Berth.UpdateTargets(docked.GetComponentInParent<Rigidbody>().gameObject);
                         }
                     }
                     else

@@ -87,6 +87,10 @@ public class DetectTouchMovement : MonoBehaviour
             }
             if(Input.touchCount > 1)
             {
+                if (Input.GetTouch(1).phase == TouchPhase.Began)
+                {
+                    lastDist = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
+                }
                 if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved)
                 {
                     if (_moveEnabled) //Zoom with two fingers
@@ -96,8 +100,8 @@ public class DetectTouchMovement : MonoBehaviour
 
                         curDist = Vector2.Distance(touchzero.position, touchone.position); //current distance between finger touches
 
-                        // Direction comes from finger spacing against lastDist, which carries over
-                        // from the previous pinch.
+                        // Direction comes from finger spacing against lastDist, which is taken
+                        // afresh when the second finger touches down.
                         if (curDist > lastDist) //if the current distance is greater than the last distance recorded, zoom in
                         {
                             // Fingers whose deltas differ by 20 px at pinchSpeed 1 change distance

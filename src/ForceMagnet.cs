@@ -104,8 +104,7 @@ public class ForceMagnet : MonoBehaviour {
                         Lock(grappleable.ParentObject, grappleable);
                     } else  Lock(grappleable.gameObject, grappleable);
                     
-                    if (Debug.isDebugBuild)
-                        return;
+                    return;
                 }
 
                 var rb = new Rigidbody();

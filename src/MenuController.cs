@@ -183,7 +183,11 @@ public class MenuController : MonoBehaviour
         {
             for (int levels = 0; levels < LevelManager.Chapters[chapters].Levels.Length; levels++)
             {
-                PlayerPrefs.SetInt(LevelManager.Chapters[chapters].Levels[levels].LevelSceneName, 3);
+                // A completed level keeps its 1, as in Start.
+                if (PlayerPrefs.GetInt(LevelManager.Chapters[chapters].Levels[levels].LevelSceneName) != 1)
+                {
+                    PlayerPrefs.SetInt(LevelManager.Chapters[chapters].Levels[levels].LevelSceneName, 3);
+                }
             }
         }
         
@@ -214,15 +218,15 @@ public class MenuController : MonoBehaviour
         _resetTaps++;
         if (_resetTaps >= 3)
         {
-            Reset();
+            ResetSaveData();
         }
     }
 
     /// <summary>
-    /// Unity also calls a method named Reset in the editor when the component is added or reset in
-    /// the Inspector.
+    /// Not named Reset, which Unity also calls in the editor when the component is added or reset
+    /// in the Inspector.
     /// </summary>
-    private void Reset()
+    private void ResetSaveData()
     {
         PlayerPrefs.DeleteAll();
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);

@@ -81,6 +81,10 @@ public class CargoTests : GameTest
         Host.Run(1.1f);
         Assert.Equal(1, zone.Counter);
         Assert.True(level.Objectives[0].Completed);
+
+        zone.RequiredObjects[0].transform.position = new Vector3(0, 0, 10);
+        Host.Run(1.1f);
+        Assert.False(level.Objectives[0].Completed);
     }
 
     static DockingBerth Dock(string portType)
@@ -123,6 +127,8 @@ public class CargoTests : GameTest
         var berth = Dock("A");
         var barge = One<Grappleable>().transform;
         Assert.Equal(0, One<OffScreenIndicator>().Tracked[barge]);
+        Scenes.Crate("Other", new Vector3(2, 0, 7));
+        Host.Run(0.1f);
         barge.position = new Vector3(0, 0, 7);
         Host.Run(2.5f);
 

@@ -525,9 +525,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>False, as in the builds that players run.</summary>
-        public static bool isDebugBuild => false;
-
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         internal static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
