@@ -107,7 +107,7 @@ public class ForceMagnet : MonoBehaviour {
                     return;
                 }
 
-                var rb = new Rigidbody();
+                Rigidbody rb;
                 if (grappleable.ParentObject) {
                     rb = grappleable.ParentObject.GetComponent<Rigidbody>();
                 } else
@@ -177,7 +177,7 @@ public class ForceMagnet : MonoBehaviour {
         // Constraints are cleared so the jointed cargo can rotate freely with the magnet's body.
         locked.constraints = RigidbodyConstraints.None;
 
-        _lockedJoint = _lockedObject.gameObject.AddComponent<FixedJoint>();
+        _lockedJoint = _lockedObject.AddComponent<FixedJoint>();
         if (_shipController) {
             _shipController.GrappledRB = locked;
         }

@@ -40,11 +40,11 @@ public class IntroCutscene : MonoBehaviour {
         }
 
         gameObject.SetActive(false);
-        _ui.gameObject.SetActive(true);
+        _ui.SetActive(true);
     }
 
     private IEnumerator Cutscene() {
-        _ui.gameObject.SetActive(false);
+        _ui.SetActive(false);
         for (var i = 0; i < Shots.Length; i++) {
             var shot = Shots[i];
             // Priorities start at 10 so each new shot outranks the one before and the brain blends
@@ -71,7 +71,7 @@ public class IntroCutscene : MonoBehaviour {
             shot.Camera.Priority = 0;
         }
 
-        _ui.gameObject.SetActive(true);
+        _ui.SetActive(true);
     }
 
     private void StartTween(CinemachineSmoothPath track, CinemachineTrackedDolly dolly, float length) {

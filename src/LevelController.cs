@@ -198,7 +198,7 @@ public class LevelController : MonoBehaviour {
     }
 
     private void CheckComplete() {
-        var completeCount = Objectives.ToList().Count(t => t.Completed);
+        var completeCount = Objectives.Count(t => t.Completed);
         Completed = completeCount == Objectives.Length;
     }
 

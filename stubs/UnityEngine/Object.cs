@@ -60,7 +60,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer;
         public Transform transform { get; private set; }
-        public GameObject gameObject => this;
 
         public GameObject(string name)
         {
