@@ -154,16 +154,16 @@ public class CollectionZone : MonoBehaviour
     
     void OnTriggerEnter(Collider other)
     {
-        var f = other.GetComponent<Grappleable>();
+        var grappleable = other.GetComponent<Grappleable>();
 
-        if (f)
+        if (grappleable)
         {
             // Every Grappleable is tracked, whatever its type, so slowing applies to all of them.
             _objectsInZone.Add(other.gameObject);
 
             if (!HasRequiredObjects)
             {
-                if (RequiredGrappleableType == f.Type)
+                if (RequiredGrappleableType == grappleable.Type)
                 {
                     ObjectChecklist.Add(other.gameObject, false);
                 }
